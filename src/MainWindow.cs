@@ -447,6 +447,7 @@ namespace BSMSuche
         }
         public void WeblinkClick()
         {
+            System.Diagnostics.Process.Start(_SelectedDaten.Website);
         }
         public bool CanWeblinkClick()
         {

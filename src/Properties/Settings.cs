@@ -16,5 +16,17 @@ namespace BSMSuche.Properties {
                 return defaultInstance;
             }
         }
+        
+        /// <summary>
+        /// Base URL of the directory service. The default points at the stand-in on this machine.
+        /// </summary>
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("http://localhost:5123/")]
+        public string BSMServiceUrl {
+            get {
+                return ((string)(this["BSMServiceUrl"]));
+            }
+        }
     }
 }
