@@ -13,11 +13,11 @@ namespace BSMSuche.Tests
     /// </summary>
     public class BSMSucheTests : IClassFixture<BSMServiceFixture>
     {
-        private static ObservableCollection<BSMDaten> Suchen(string plz, string ort, string strasse)
+        private static ObservableCollection<BSMDaten> Suchen(BSMSearch bsmSearch)
         {
             ObservableCollection<BSMDaten> daten = new ObservableCollection<BSMDaten>();
             ObservableCollection<BSMDaten> gebunden = daten;
-            new BSMSearch(plz, ort, strasse).GetBSMdata(ref daten, null);
+            bsmSearch.GetBSMdata(ref daten, null);
             Assert.Same(gebunden, daten);
             return daten;
         }
@@ -25,9 +25,9 @@ namespace BSMSuche.Tests
         [Fact]
         public void SearchListsTheStreetsOfPostalCodeAndTownAndAStreetNarrowsIt()
         {
-            Assert.Equal(new[] { "1001", "1002", "1003", "1004", "1005" }, Suchen("99974", "Mühlhausen", null).Select(d => d.StrasseID));
+            Assert.Equal(new[] { "1001", "1002", "1003", "1004", "1005" }, Suchen(new BSMSearch("99974", "Mühlhausen", null)).Select(d => d.StrasseID));
 
-            BSMDaten eintrag = Assert.Single(Suchen("99974", "Mühlhausen", "Am L"));
+            BSMDaten eintrag = Assert.Single(Suchen(new BSMSearch("99974", "Mühlhausen", "Am L")));
             Assert.Equal(new[] { "1002", "99974", "Mühlhausen", "Mühlhausen", "Am Lindenbühl", "alle" },
                 new[] { eintrag.StrasseID, eintrag.PLZ, eintrag.Gemeinde, eintrag.Ortsteil, eintrag.Strasse, eintrag.Hausnummern });
         }
@@ -35,14 +35,15 @@ namespace BSMSuche.Tests
         [Fact]
         public void AnAddressWithNoMatchLeavesTheListEmpty()
         {
-            Assert.Empty(Suchen("99974", "Erfurt", null));
+            Assert.Empty(Suchen(new BSMSearch("99974", "Erfurt", null)));
         }
 
         [Fact]
         public void DetailsFillOnlyTheEntryWithThatStrasseIDAndLeaveMissingValuesNull()
         {
-            ObservableCollection<BSMDaten> daten = Suchen("99974", "Mühlhausen", "Bahnhof");
-            new BSMSearch("99974", "Mühlhausen", "Bahnhof").GetBSMdata(ref daten, "1004");
+            BSMSearch bsmSearch = new BSMSearch("99974", "Mühlhausen", "Bahnhof");
+            ObservableCollection<BSMDaten> daten = Suchen(bsmSearch);
+            bsmSearch.GetBSMdata(ref daten, "1004");
 
             BSMDaten andere = daten.Single(d => d.StrasseID == "1003");
             BSMDaten brandt = daten.Single(d => d.StrasseID == "1004");
@@ -57,15 +58,17 @@ namespace BSMSuche.Tests
         [Fact]
         public void DetailsOfAnUnknownStrasseIDThrow()
         {
-            ObservableCollection<BSMDaten> daten = Suchen("99084", "Erfurt", null);
-            Assert.Throws<WebException>(() => new BSMSearch("99084", "Erfurt", null).GetBSMdata(ref daten, "9999"));
+            BSMSearch bsmSearch = new BSMSearch("99084", "Erfurt", null);
+            ObservableCollection<BSMDaten> daten = Suchen(bsmSearch);
+            Assert.Throws<WebException>(() => bsmSearch.GetBSMdata(ref daten, "9999"));
         }
 
         [Fact]
         public void CreateXMLReplacesTheFileWithTheEntryUnderItsElementNames()
         {
-            ObservableCollection<BSMDaten> daten = Suchen("99084", "Erfurt", "Anger");
-            new BSMSearch("99084", "Erfurt", "Anger").GetBSMdata(ref daten, "2001");
+            BSMSearch bsmSearch = new BSMSearch("99084", "Erfurt", "Anger");
+            ObservableCollection<BSMDaten> daten = Suchen(bsmSearch);
+            bsmSearch.GetBSMdata(ref daten, "2001");
             string pfad = Path.GetTempFileName();
             File.WriteAllText(pfad, new string('x', 5000));
             try
