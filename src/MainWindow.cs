@@ -545,8 +545,7 @@ namespace BSMSuche
                 _SelectedDaten = value;
                 if (!_SelectedDaten.BSMLoaded)
                 {
-                    string StrasseID = _SelectedDaten.StrasseID;
-                    bsmSearch.GetBSMdata(ref this._Daten, StrasseID);
+                    bsmSearch.GetBSMdata(ref this._Daten, _SelectedDaten.StrasseID);
                     _SelectedDaten.BSMLoaded = true;
                 }
                 OnPropertyChanged("SelectedDaten");
